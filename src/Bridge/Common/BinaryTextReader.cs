@@ -443,5 +443,9 @@ namespace lorrevia.com.Bridge.Common
 		/// \n
 		/// </summary>
 		LF = 300,
+		/// <summary>
+		/// Not set: read as LF
+		/// </summary>
+		NOCODE = 900,
 	}
 }
