@@ -957,10 +957,9 @@ namespace lorrevia.com.UCS.Watch
             // 更新
             if (this.FileVersion == FileVersionCode.v011500)
             {
-                // The version is raised in memory before doClearUpdate runs, so neither the
-                // upgrade nor the trimmed mask is flagged as updated. They reach the file only
-                // when Save runs after some setter has set m_Updated. Save then writes
-                // FileVersion, but not the trimmed mask unless FileNameByWindowsMask was also set.
+                // The version is raised in memory without setting m_Updated, so a Save straight
+                // after loading still writes nothing. The next Save after any change writes
+                // FileVersion, and the trimmed mask, which is flagged after doClearUpdate below.
                 this.FileVersion = FileVersionCode.v011600;
                 // The upgrade from v011500 strips a trailing ".*" from a Windows mask, so
                 // "app.log.*" becomes "app.log". Masks ending in "*.*" are kept as they are, and
@@ -975,9 +974,10 @@ namespace lorrevia.com.UCS.Watch
                 }
             }
 
-            // Clearing must come last so that the values just read count as unchanged. A Save
+            // Clearing comes after reading so that the values just read count as unchanged. A Save
             // straight after loading then writes nothing.
             this.doClearUpdate();
+            m_UpdatedFileNameByWindowsMask = m_FileNameByWindowsMask != m_INIFile[c_FileNameByWindowsMask].GetStringSingleValue(string.Empty);
         }
         /// <summary>
         /// 更新情報をクリアします。

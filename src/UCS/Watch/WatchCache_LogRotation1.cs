@@ -155,9 +155,9 @@ namespace lorrevia.com.UCS.Watch
 
         public void SetFileHash()
         {
-            // The cast to int wraps for files of 2 GB or more; GetFileHash caps the length only
-            // from above, so a negative value still reaches the reader.
-            SetFileHash((int)FileSize);
+            // Sizes of 2 GB or more are held at int.MaxValue before the cast, so they do not wrap;
+            // GetFileHash then caps the length at FileHashLength.
+            SetFileHash((int)Math.Min(FileSize, int.MaxValue));
         }
 
         public void SetFileHash(int inFileHashSize)

@@ -1,0 +1,40 @@
+using System.IO;
+using System.Security.Cryptography;
+using lorrevia.com.UCS.Watch;
+using Xunit;
+
+namespace lorrevia.com.UCS.Tests
+{
+    public class SlipTests
+    {
+        [Fact]
+        public void TheV011500MaskUpgradeIsSavedWithTheNextChange()
+        {
+            using TestHome home = new TestHome();
+            INITextLogWatch_File target = home.AddTarget("FileVersion=11500", "FileNameCheckType=WindowsFileMask", "FileNameByWindowsMask=app.log.*");
+            string filePath = Path.Combine(home.INIFolderPath, target.INIFile.INIFileName);
+            string[] lines = File.ReadAllLines(filePath);
+            target.Save();
+            Assert.Equal(lines, File.ReadAllLines(filePath));
+
+            target.FileDescription = "Orders service";
+            target.Save();
+            INITextLogWatch_File reloaded = new INITextLogWatch_File(target.INIFile.INIFileName);
+            Assert.Equal(target.FileNameRegular, reloaded.FileNameRegular);
+            Assert.Equal(INITextLogWatch_File.FileVersionCode.v011600, reloaded.FileVersion);
+            Assert.Contains("FileNameByWindowsMask=app.log", File.ReadAllLines(filePath));
+        }
+
+        [Fact]
+        public void AFileOfThreeGigabytesHashesItsFirstBytes()
+        {
+            using TestHome home = new TestHome();
+            INITextLogWatch_File target = home.AddTarget("RetryCount=0");
+            string filePath = Path.Combine(home.LogsFolderPath, "big.log");
+            using (FileStream file = new FileStream(filePath, FileMode.Create)) { file.SetLength(3L * 1024 * 1024 * 1024); }
+            WatchCache_LogRotation1 cache = new WatchCache_LogRotation1(new WorkerThread(target, home.LogWriter), new FileInfo(filePath));
+            cache.SetFileHash();
+            Assert.Equal(SHA512.HashData(new byte[1024]), cache.FileHash);
+        }
+    }
+}
