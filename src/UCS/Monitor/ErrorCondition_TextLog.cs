@@ -19,20 +19,14 @@ namespace lorrevia.com.UCS.Monitor
         /// </summary>
         public static ErrorLevelTypeCode CheckTextLogMonitorStatus(FolderPathMatchVersionCode inVersion, DataTable inNodeTable, DataTable inOwnerTable, UTCDateTime inOccurredTime, MNTTextLog inMNTTextLog)
         {
-            foreach (DataTable table in new DataTable[] { inNodeTable, inOwnerTable })
+            DataRow row = doFindRow(inVersion, inNodeTable, inOwnerTable, inMNTTextLog);
+            if (row == null) { return ErrorLevelTypeCode.Normal; }
+            ErrorLevelTypeCode errorLevel;
+            if (EnumMethod.TryParse((string)row["ErrorLevel"], true, out errorLevel) == false)
             {
-                foreach (DataRow row in table.Rows)
-                {
-                    if (doIsMatch(inVersion, row, inMNTTextLog) == false) { continue; }
-                    ErrorLevelTypeCode errorLevel;
-                    if (EnumMethod.TryParse((string)row["ErrorLevel"], true, out errorLevel) == false)
-                    {
-                        throw new UserException(table.TableName + " Invalid --- ErrorLevel:" + row["ErrorLevel"]);
-                    }
-                    return errorLevel;
-                }
+                throw new UserException(row.Table.TableName + " Invalid --- ErrorLevel:" + row["ErrorLevel"]);
             }
-            return ErrorLevelTypeCode.Normal;
+            return errorLevel;
         }
 
         /// <summary>
@@ -40,14 +34,22 @@ namespace lorrevia.com.UCS.Monitor
         /// </summary>
         public static bool InterceptTextLog(FolderPathMatchVersionCode inVersion, DataTable inNodeTable, DataTable inOwnerTable, UTCDateTime inOccurredTime, MNTTextLog inMNTTextLog)
         {
+            return doFindRow(inVersion, inNodeTable, inOwnerTable, inMNTTextLog) != null;
+        }
+
+        /// <summary>
+        /// The first node row that matches, else the first owner row that does, else null.
+        /// </summary>
+        private static DataRow doFindRow(FolderPathMatchVersionCode inVersion, DataTable inNodeTable, DataTable inOwnerTable, MNTTextLog inMNTTextLog)
+        {
             foreach (DataTable table in new DataTable[] { inNodeTable, inOwnerTable })
             {
                 foreach (DataRow row in table.Rows)
                 {
-                    if (doIsMatch(inVersion, row, inMNTTextLog)) { return true; }
+                    if (doIsMatch(inVersion, row, inMNTTextLog)) { return row; }
                 }
             }
-            return false;
+            return null;
         }
 
         private static bool doIsMatch(FolderPathMatchVersionCode inVersion, DataRow inRow, MNTTextLog inMNTTextLog)
