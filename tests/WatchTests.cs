@@ -93,16 +93,32 @@ namespace lorrevia.com.UCS.Tests
             }
             Assert.Equal((4, 1, 1), (doCount(home, "Warning\t4000"), doCount(home, "Error\t4020"), doCount(home, "Warning\t4010")));
             Assert.Empty(home.MonitorFiles);
+        }
 
-            home.WriteLog("app.log", "ERROR read\n", 2, true);
-            home.Pass(target);
-            Assert.Equal(new[] { "ERROR held", "ERROR read" }, home.MonitorMessages);
-            home.WriteLog("app.log", "ERROR again\n", 3, true);
+        [Fact]
+        public void AReadThatFailedIsDoneAgainFromTheLastSnapshotReadOnceTheLockEnds()
+        {
+            using TestHome home = doErrorHome();
+            INITextLogWatch_File target = home.AddTarget("RetryCount=0", "ErrorIntervalMinutes=10");
+            string filePath = home.WriteLog("app.log", "ERROR held\n", 1);
             using (new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.None))
             {
                 home.Pass(target);
             }
-            Assert.Equal(2, doCount(home, "Error\t4020"));
+            home.Pass(target);
+            Assert.Equal(new[] { "ERROR held" }, home.MonitorMessages);
+
+            home.WriteLog("app.log", "ERROR appended\n", 2, true);
+            using (new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                home.Pass(target);
+                home.Pass(target);
+            }
+            Assert.Equal((2, 6), (doCount(home, "Error\t4020"), doCount(home, "Warning\t4010")));
+            home.Pass(target);
+            Assert.Equal("1B", doLastCondition(home));
+            home.Pass(target);
+            Assert.Equal(new[] { "ERROR appended", "ERROR held" }, home.MonitorMessages);
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace lorrevia.com.UCS.Watch
 {
     /// <summary>
     /// One watch pass over the files of one target, on a thread of its own: each file is
-    /// compared with its snapshot from the previous pass, and what it says is read.
+    /// compared with its last snapshot that was read, and what it says is read.
     /// </summary>
     public class WorkerThread
     {
@@ -72,15 +72,16 @@ namespace lorrevia.com.UCS.Watch
                     // A FileInfo made now, so that the snapshot is current.
                     WatchCache_LogRotation1 cache = new WatchCache_LogRotation1(this, new FileInfo(filePath));
                     WatchCacheBase beforeCache;
+                    // A read that failed keeps the last snapshot that was read (none for a new
+                    // file), so the next pass decides again from it.
                     if (beforeCaches.TryGetValue(filePath, out beforeCache))
                     {
-                        cache.MatchCache(beforeCache);
+                        caches.Add(cache.MatchCache(beforeCache) ? cache : beforeCache);
                     }
-                    else
+                    else if (cache.NewCache())
                     {
-                        cache.NewCache();
+                        caches.Add(cache);
                     }
-                    caches.Add(cache);
                 }
                 this.INITextLogWatch_File.WatchCaches = caches.ToArray();
             }
