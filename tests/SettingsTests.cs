@@ -50,7 +50,8 @@ namespace lorrevia.com.UCS.Tests
             string newFileName = INITextLogWatch_File.GetNewFileName();
             Assert.Matches(INITextLogWatch_File.c_FileName_Mask, newFileName);
             string[] names = { "UCSTextLogWatch_BBBBBBBBBBBBBBBBBBBBBBBBBBBBBBBB.ini", "UCSTextLogWatch_AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA.ini" };
-            File.WriteAllLines(Path.Combine(home.INIFolderPath, names[0]), new[] { "FolderPath=/var/log", "RetryCount=3" });
+            string[] lines = { "FolderPath=/var/log", "RetryCount=3", "FileNameCheckType=WindowsFileMask", "FileNameByWindowsMask=app.log.*" };
+            File.WriteAllLines(Path.Combine(home.INIFolderPath, names[0]), lines);
             File.WriteAllLines(Path.Combine(home.INIFolderPath, names[1]), new[] { "IsEnable=False" });
             File.WriteAllText(Path.Combine(home.INIFolderPath, INITextLogWatch.c_FileName), "MaxThreadCount=1");
             File.WriteAllText(Path.Combine(home.INIFolderPath, "UCSTextLogWatch_1234.ini"), "");
@@ -61,9 +62,11 @@ namespace lorrevia.com.UCS.Tests
             Assert.Equal((3, 500, 10, 5 * 1024 * 1024, 1024), (target.RetryCount, target.RetryIntervalMilliSeconds, target.ErrorIntervalMinutes, target.ReadBufferSize, target.FileHashLength));
             Assert.Equal((true, false, INITextLogWatch_File.TextEncodeTypeCode.Auto, LineDelimiterTypeCode.CRLF), (target.IsWatchTargetFolder, target.IsWatchSubFolder, target.TextEncodeType, target.LineDelimiterType));
 
+            target.Save();
+            Assert.Equal(lines, File.ReadAllLines(Path.Combine(home.INIFolderPath, names[0])));
             target.RetryCount = 4;
             target.Save();
-            Assert.Equal(new[] { "FolderPath=/var/log", "RetryCount=4", "FileVersion=11600", "SystemCD=WTC" }, File.ReadAllLines(Path.Combine(home.INIFolderPath, names[0])));
+            Assert.Equal(new[] { "FolderPath=/var/log", "RetryCount=4", "FileNameCheckType=WindowsFileMask", "FileNameByWindowsMask=app.log", "FileVersion=11600", "SystemCD=WTC" }, File.ReadAllLines(Path.Combine(home.INIFolderPath, names[0])));
             target.Delete();
             Assert.False(File.Exists(Path.Combine(home.INIFolderPath, names[0])));
 

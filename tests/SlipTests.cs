@@ -8,24 +8,6 @@ namespace lorrevia.com.UCS.Tests
     public class SlipTests
     {
         [Fact]
-        public void TheV011500MaskUpgradeIsSavedWithTheNextChange()
-        {
-            using TestHome home = new TestHome();
-            INITextLogWatch_File target = home.AddTarget("FileVersion=11500", "FileNameCheckType=WindowsFileMask", "FileNameByWindowsMask=app.log.*");
-            string filePath = Path.Combine(home.INIFolderPath, target.INIFile.INIFileName);
-            string[] lines = File.ReadAllLines(filePath);
-            target.Save();
-            Assert.Equal(lines, File.ReadAllLines(filePath));
-
-            target.FileDescription = "Orders service";
-            target.Save();
-            INITextLogWatch_File reloaded = new INITextLogWatch_File(target.INIFile.INIFileName);
-            Assert.Equal(target.FileNameRegular, reloaded.FileNameRegular);
-            Assert.Equal(INITextLogWatch_File.FileVersionCode.v011600, reloaded.FileVersion);
-            Assert.Contains("FileNameByWindowsMask=app.log", File.ReadAllLines(filePath));
-        }
-
-        [Fact]
         public void AFileOfThreeGigabytesHashesItsFirstBytes()
         {
             using TestHome home = new TestHome();
