@@ -33,7 +33,7 @@ namespace lorrevia.com.UCS.Watch
                 // Folder and file name are derived here so they always match FilePath; reads later
                 // rebuild the path from these two parts.
                 m_FolderPath = System.IO.Path.GetDirectoryName(FilePath);
-                m_FileName = System.IO.Path.GetFileName((FilePath));
+                m_FileName = System.IO.Path.GetFileName(FilePath);
             }
         }
         private string m_FolderPath = null;
@@ -205,7 +205,7 @@ namespace lorrevia.com.UCS.Watch
                         UTCDateTime dtNow = UTCDateTime.NowDateTime;
                         if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
                         {
-                            UTCDateTime nextDateTime = (UTCDateTime)this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath];
+                            UTCDateTime nextDateTime = this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath];
                             // Within ErrorIntervalMinutes of the last error only a warning is
                             // logged, so a file that stays unreadable raises at most one error per
                             // interval.
@@ -279,7 +279,7 @@ namespace lorrevia.com.UCS.Watch
                         UTCDateTime dtNow = UTCDateTime.NowDateTime;
                         if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
                         {
-                            UTCDateTime nextDateTime = (UTCDateTime)this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath];
+                            UTCDateTime nextDateTime = this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath];
                             if (dtNow.DateTime < nextDateTime.DateTime)
                             {
                                 doPutReadWarningMessage(filePath, message);
@@ -345,7 +345,7 @@ namespace lorrevia.com.UCS.Watch
                 {
                     MNTTextLog mntTextLog = new MNTTextLog(Monitor.WatcherTypeCode.Watcher_TextLog, inWatchTargetFile.FolderPath, inWatchTargetFile.FileName, this.WorkerThread.INITextLogWatch_File.FileDescription, record, true, UTCDateTime.NowDateTime);
 
-                    if ((int)ErrorCondition_TextLog.CheckTextLogMonitorStatus(INITextLogWatch.FolderPathMatchVersion, INIDefineUp.TBLErrorConditions_Node_TextLog, INIDefineUp.TBLErrorConditions_Owner_TextLog, mntTextLog.OccurredTime, mntTextLog) == (int)lorrevia.com.Bridge.Common.ErrorLevelTypeCode.MinorError)
+                    if (ErrorCondition_TextLog.CheckTextLogMonitorStatus(INITextLogWatch.FolderPathMatchVersion, INIDefineUp.TBLErrorConditions_Node_TextLog, INIDefineUp.TBLErrorConditions_Owner_TextLog, mntTextLog.OccurredTime, mntTextLog) == ErrorLevelTypeCode.MinorError)
                     {
                         if (ErrorCondition_TextLog.InterceptTextLog(INITextLogWatch.FolderPathMatchVersion, INIDefineUp.TBLErrorExcepts_Node_TextLog, INIDefineUp.TBLErrorExcepts_Owner_TextLog, mntTextLog.OccurredTime, mntTextLog) == false)
                         {
