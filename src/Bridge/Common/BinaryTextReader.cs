@@ -5,7 +5,7 @@ using System.Text;
 namespace lorrevia.com.Bridge.Common
 {
 	/// <summary>
-	/// Text file reader class for UTF-8, Uni-codeBE, Uni-codeLE.
+	/// Text file reader class for UTF-8, Unicode BE, Unicode LE.
 	/// </summary>
 	public class BinaryTextReader : DisposeBase
 	{
@@ -121,8 +121,8 @@ namespace lorrevia.com.Bridge.Common
 		/// <summary>
 		/// ファイル上での格納位置から読み込みを開始できるようにリセットする。
 		/// </summary>
-		/// <param name="inPostision"></param>
-		public bool Seek(long inPostision)
+		/// <param name="inPosition"></param>
+		public bool Seek(long inPosition)
 		{
 			if(FileNotFound)
 			{
@@ -141,13 +141,13 @@ namespace lorrevia.com.Bridge.Common
 			doGetFileBOM();
 
 			// If BOM exists, seek at BOM after
-			if(inPostision < FileBOMBytes.Length)
+			if(inPosition < FileBOMBytes.Length)
 			{
 				CurrentPosition = FileBOMBytes.Length;
 			}
 			else
 			{
-				CurrentPosition = inPostision;
+				CurrentPosition = inPosition;
 			}
 
 			// A saved position beyond the target size means there is nothing left to read up to
@@ -228,7 +228,7 @@ namespace lorrevia.com.Bridge.Common
 
 		/// <summary>
 		/// inFileのバイナリがinBOMバイナリと一致しているか判定。
-		/// Check method returning true at coinsiding with inBom.
+		/// Check method returning true when it coincides with inBOM.
 		/// </summary>
 		/// <param name="inFile"></param>
 		/// <param name="inBOM"></param>

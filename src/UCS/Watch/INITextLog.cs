@@ -1162,20 +1162,20 @@ namespace lorrevia.com.UCS.Watch
         /// <summary>
         /// 次回アラート時刻ディクショナリ
         /// </summary>
-        private Dictionary<string, UTCDateTime> m_NextAlertTimeDictonary;
+        private Dictionary<string, UTCDateTime> m_NextAlertTimeDictionary;
         /// <summary>
         /// 次回アラート時刻ディクショナリ
         /// </summary>
-        public Dictionary<string, UTCDateTime> NextAlertTimeDictonary
+        public Dictionary<string, UTCDateTime> NextAlertTimeDictionary
         {
             get
             {
                 // The dictionary is created on the first read, so callers never get null.
-                if (m_NextAlertTimeDictonary == null)
+                if (m_NextAlertTimeDictionary == null)
                 {
-                    m_NextAlertTimeDictonary = new Dictionary<string, UTCDateTime>();
+                    m_NextAlertTimeDictionary = new Dictionary<string, UTCDateTime>();
                 }
-                return m_NextAlertTimeDictonary;
+                return m_NextAlertTimeDictionary;
             }
         }
 

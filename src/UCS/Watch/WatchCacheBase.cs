@@ -158,9 +158,9 @@ namespace lorrevia.com.UCS.Watch
                 {
                     // A missing file ends the error episode, so its throttle entry is cleared and
                     // a later failure reports as an error straight away.
-                    if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
+                    if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.ContainsKey(filePath))
                     {
-                        this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.Remove(filePath);
+                        this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.Remove(filePath);
                     }
                     return new byte[0];
                 }
@@ -184,9 +184,9 @@ namespace lorrevia.com.UCS.Watch
                         }
                         // A successful read ends the error episode and resets throttling for this
                         // path.
-                        if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
+                        if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.ContainsKey(filePath))
                         {
-                            this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.Remove(filePath);
+                            this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.Remove(filePath);
                         }
                         return ConvertMethod.GetSHA512(binaryReader.Binary);
                     }
@@ -203,9 +203,9 @@ namespace lorrevia.com.UCS.Watch
                     if (retryCount >= this.WorkerThread.INITextLogWatch_File.RetryCount)
                     {
                         UTCDateTime dtNow = UTCDateTime.NowDateTime;
-                        if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
+                        if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.ContainsKey(filePath))
                         {
-                            UTCDateTime nextDateTime = this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath];
+                            UTCDateTime nextDateTime = this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary[filePath];
                             // Within ErrorIntervalMinutes of the last error only a warning is
                             // logged, so a file that stays unreadable raises at most one error per
                             // interval.
@@ -218,14 +218,14 @@ namespace lorrevia.com.UCS.Watch
                                 doPutReadErrorMessage(filePath, message);
                                 // The throttle window restarts only when an error is actually
                                 // reported.
-                                this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath] = new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes));
+                                this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary[filePath] = new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes));
                             }
 
                         }
                         else
                         {
                             doPutReadErrorMessage(filePath, message);
-                            this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.Add(filePath, new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes)));
+                            this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.Add(filePath, new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes)));
                         }
                         return new byte[0];
                     }
@@ -252,9 +252,9 @@ namespace lorrevia.com.UCS.Watch
 
                 if (doCheckExist(inFolderPath, inFileName, out filePath) == false)
                 {
-                    if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
+                    if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.ContainsKey(filePath))
                     {
-                        this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.Remove(filePath);
+                        this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.Remove(filePath);
                     }
                     return false;
                 }
@@ -265,9 +265,9 @@ namespace lorrevia.com.UCS.Watch
                     // If a read fails partway, the retry reads again from inPosition, so lines
                     // saved before the failure can be saved a second time.
                     resultFlag = doTextRead(filePath, inFileSize, inPosition);
-                    if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
+                    if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.ContainsKey(filePath))
                     {
-                        this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.Remove(filePath);
+                        this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.Remove(filePath);
                     }
                     return resultFlag;
                 }
@@ -277,9 +277,9 @@ namespace lorrevia.com.UCS.Watch
                     if (retryCount >= this.WorkerThread.INITextLogWatch_File.RetryCount)
                     {
                         UTCDateTime dtNow = UTCDateTime.NowDateTime;
-                        if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.ContainsKey(filePath))
+                        if (this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.ContainsKey(filePath))
                         {
-                            UTCDateTime nextDateTime = this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath];
+                            UTCDateTime nextDateTime = this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary[filePath];
                             if (dtNow.DateTime < nextDateTime.DateTime)
                             {
                                 doPutReadWarningMessage(filePath, message);
@@ -287,13 +287,13 @@ namespace lorrevia.com.UCS.Watch
                             else
                             {
                                 doPutReadErrorMessage(filePath, message);
-                                this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary[filePath] = new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes));
+                                this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary[filePath] = new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes));
                             }
                         }
                         else
                         {
                             doPutReadErrorMessage(filePath, message);
-                            this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictonary.Add(filePath, new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes)));
+                            this.WorkerThread.INITextLogWatch_File.NextAlertTimeDictionary.Add(filePath, new UTCDateTime(dtNow.DateTime.AddMinutes(this.WorkerThread.INITextLogWatch_File.ErrorIntervalMinutes)));
                         }
                         return false;
                     }
